@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using GameLogic;
-using Colotristar.Content.Definition;
+using Colotristar.Content;
 using Model = Colotristar.Content.Definition.Model;
 using GraphicsModel = Microsoft.Xna.Framework.Graphics.Model;
 

@@ -5,7 +5,8 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
-using Colotristar.GameLogic;
+using GameLogic;
+using XNAExtras;
 using Colotristar.Huds;
 using Colotristar.Entities;
 
@@ -225,8 +226,10 @@ namespace Colotristar
 		{
 			FontWrapper.Init(Content, GraphicsDevice);
 			textWriter = new TextWriterImplementation();
+			textWriter.AddFont("Arial28", FontWrapper.Font);
 
 			SoundManager.Init(Content);			
+			SoundManager.Instance.LoadMusicTrack("Content\\Audio\\music");
 
 			base.Initialize();
 			
@@ -445,14 +448,14 @@ namespace Colotristar
 			return isMusicPlaying;
 		}
 
-		protected override void LoadGraphicsContent(bool loadAllContent)
+		protected override void LoadContent()
 		{
 			Manager.Instance.OnLoad();
 
 			HudPanel.Init(graphics.GraphicsDevice);
 		}
 
-		protected override void UnloadGraphicsContent(bool unloadAllContent)
+		protected override void UnloadContent()
 		{
 			Manager.Instance.OnUnload();
 		}
@@ -472,6 +475,7 @@ namespace Colotristar
 			HandleGamerServiceInitialization();
 
 			Velvevo.GameInput.Instance.Update(gameTime);
+			SaveDataDevice.Update();
 
 			// Trial mode update
 			if(IsTrialMode)
@@ -515,6 +519,7 @@ namespace Colotristar
 					{
 						// Load Saved Data
 						SaveData.Load();
+						OnDataLoaded(this, EventArgs.Empty);
 						
 					}
 
@@ -905,6 +910,8 @@ namespace Colotristar
 
 
 			graphics.GraphicsDevice.Clear(Color.Black);
+			graphics.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+			graphics.GraphicsDevice.BlendState = BlendState.Opaque;
 
 			// if NOT split screen
 			if(!SplitScreen)
@@ -966,9 +973,7 @@ namespace Colotristar
 
 			if(SplitScreen)
 			{
-				spriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-                             SpriteSortMode.Immediate,
-                             SaveStateMode.SaveState);
+				spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
 				// The splitter texture is drawn at x = 615, near the 640-pixel midline of the
 				// 1280-wide back buffer.

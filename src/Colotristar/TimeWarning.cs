@@ -76,7 +76,7 @@ namespace Colotristar
                 {
                     float fireProgress = (float)fireAge.TotalSeconds / FireLifeTime;
                     Texture2D texture = Manager.Instance.Get<Texture2D>(Definition.Texture.TimeWarning);
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                     // Alpha rises from 0.05 to 0.95 at the midpoint (1.75 s), then falls back.
                     Color color = new Color(1.0f, 1.0f, 1.0f, 0.05f + 0.9f * (float)Math.Sin(fireProgress * (float)Math.PI));
                     Point center = new Point(640, 320);

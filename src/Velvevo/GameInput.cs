@@ -175,7 +175,7 @@ namespace Velvevo
             public ButtonBase ButtonUp = new ButtonUp();
             public ButtonBase ButtonDown = new ButtonDown();
             public ButtonBase ButtonPressed = new ButtonPressed();
-            public ButtonBase ButtonReleased = new ButtonPressed();
+            public ButtonBase ButtonReleased = new ButtonReleased();
             public ButtonRepeat ButtonRepeat = new ButtonRepeat();
 
             public PadState(PlayerIndex playerIndex)

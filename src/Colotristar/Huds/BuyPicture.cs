@@ -100,7 +100,7 @@ namespace Colotristar.Huds
                 // The panel is drawn first so the picture lies over it.
                 base.Draw();
                 Texture2D texture = Manager.Instance.Get<Texture2D>(Definition.Texture.BuyPitch);
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                 if (image.Visible)
                 {
                     image.Draw(spriteBatch, texture);
