@@ -36,6 +36,7 @@ namespace Colotristar.Tests
                 string output = process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(180000), "the game did not end");
                 Assert.True(process.ExitCode == 0, output + error.Result);
+                Directory.Delete(folder, true);
                 return output;
             }
         }

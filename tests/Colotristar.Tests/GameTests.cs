@@ -299,6 +299,7 @@ namespace Colotristar.Tests
             GameRun.Play(SaveRecord, 1, dataHome);
             Assert.True(File.Exists(Path.Combine(dataHome, "ColotristarRecords", "ColotristarRecords.xml")));
             GameRun.Play(LoadRecord, 1, dataHome);
+            Directory.Delete(dataHome, true);
         }
 
         static IEnumerable<object> SaveRecord(Driver d)
