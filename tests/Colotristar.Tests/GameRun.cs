@@ -182,14 +182,19 @@ namespace Colotristar.Tests
         }
 
         /// <summary>
-        /// Sets a button and waits until the game has taken in the new pad state.
+        /// Changes a pad and waits until the game has taken in its new state.
         /// </summary>
-        public IEnumerable<object> Hold(Button button, bool down, int pad = 1)
+        private IEnumerable<object> Taken(int pad, Action change)
         {
             int packet = GamePad.GetState((PlayerIndex)(pad - 1)).PacketNumber;
-            Pads.SetButton(pad, button, down);
+            change();
             yield return (Func<bool>)(() => GamePad.GetState((PlayerIndex)(pad - 1)).PacketNumber != packet);
             yield return 4;
+        }
+
+        public IEnumerable<object> Hold(Button button, bool down, int pad = 1)
+        {
+            return Taken(pad, () => Pads.SetButton(pad, button, down));
         }
 
         public IEnumerable<object> Press(Button button, int pad = 1)
@@ -200,10 +205,7 @@ namespace Colotristar.Tests
 
         public IEnumerable<object> Stick(Vector2 direction, int pad = 1)
         {
-            int packet = GamePad.GetState((PlayerIndex)(pad - 1)).PacketNumber;
-            Pads.SetLeftStick(pad, direction);
-            yield return (Func<bool>)(() => GamePad.GetState((PlayerIndex)(pad - 1)).PacketNumber != packet);
-            yield return 4;
+            yield return Taken(pad, () => Pads.SetLeftStick(pad, direction));
             Pads.SetLeftStick(pad, Vector2.Zero);
             yield return 6;
         }

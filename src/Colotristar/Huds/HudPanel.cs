@@ -36,12 +36,14 @@ namespace Colotristar.Huds
             Rectangle inner = outer;
             inner.Inflate(-(int)FrameWidth, -(int)FrameWidth);
 
+            Color frame = ColorFrame * (OpacityFrame / 255f);
+
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             // Four bars make the frame, so the panel shows through only its own colour.
-            spriteBatch.Draw(pixel, new Rectangle(outer.Left, outer.Top, outer.Width, inner.Top - outer.Top), ColorFrame * (OpacityFrame / 255f));
-            spriteBatch.Draw(pixel, new Rectangle(outer.Left, inner.Bottom, outer.Width, outer.Bottom - inner.Bottom), ColorFrame * (OpacityFrame / 255f));
-            spriteBatch.Draw(pixel, new Rectangle(outer.Left, inner.Top, inner.Left - outer.Left, inner.Height), ColorFrame * (OpacityFrame / 255f));
-            spriteBatch.Draw(pixel, new Rectangle(inner.Right, inner.Top, outer.Right - inner.Right, inner.Height), ColorFrame * (OpacityFrame / 255f));
+            spriteBatch.Draw(pixel, new Rectangle(outer.Left, outer.Top, outer.Width, inner.Top - outer.Top), frame);
+            spriteBatch.Draw(pixel, new Rectangle(outer.Left, inner.Bottom, outer.Width, outer.Bottom - inner.Bottom), frame);
+            spriteBatch.Draw(pixel, new Rectangle(outer.Left, inner.Top, inner.Left - outer.Left, inner.Height), frame);
+            spriteBatch.Draw(pixel, new Rectangle(inner.Right, inner.Top, outer.Right - inner.Right, inner.Height), frame);
             spriteBatch.Draw(pixel, inner, ColorPanel * (OpacityPanel / 255f));
             spriteBatch.End();
         }
