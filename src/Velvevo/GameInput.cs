@@ -150,7 +150,7 @@ namespace Velvevo
 
         /// <summary>
         /// State of one controller. The state and lastState fields only change when the controller
-        /// reports a new packet number.
+        /// reports a new packet number, or is plugged in or out.
         /// </summary>
         public class PadState
         {
@@ -193,9 +193,9 @@ namespace Velvevo
                 var newState = GamePad.GetState(playerIndex);
                 this.ButtonRepeat.SetGamePadState(gameTime,newState);
 
-                // An unchanged packet number means the controller reports nothing new. The held
-                // state is then kept, and Changed stays as it was.
-                if (newState.PacketNumber != state.PacketNumber)
+                // An unchanged packet number and connection mean the controller reports nothing new.
+                // The held state is then kept, and Changed stays as it was.
+                if (newState.PacketNumber != state.PacketNumber || newState.IsConnected != state.IsConnected)
                 {
                     // lastState must be taken before state is overwritten, or Changed would always
                     // compare equal.

@@ -36,7 +36,6 @@ namespace VirtualPads
         private SetVirtualButton setButton;
         private SetVirtualAxis setAxis;
         private IntPtr[] joysticks;
-        private bool[] reported;
         private bool followKeyboard;
 
         public VirtualPads(Game game, int count, bool followKeyboard)
@@ -51,7 +50,6 @@ namespace VirtualPads
             setAxis = Function<SetVirtualAxis>(sdl, "SDL_JoystickSetVirtualAxis");
 
             joysticks = new IntPtr[count];
-            reported = new bool[count];
             for (int pad = 0; pad < count; pad++)
             {
                 // Type 1 is a game controller: 6 axes, 15 buttons, no hats.
@@ -83,17 +81,6 @@ namespace VirtualPads
 
         public override void Update(GameTime gameTime)
         {
-            // A pad reports its state once the game has opened it, as a real one does when it
-            // connects: until then its packet number stays 0 and Velvevo sees it unplugged. The
-            // nudge is far inside every dead zone.
-            for (int pad = 1; pad <= joysticks.Length; pad++)
-            {
-                if (!reported[pad - 1] && GamePad.GetState((PlayerIndex)(pad - 1)).IsConnected)
-                {
-                    setAxis(joysticks[pad - 1], 0, 1);
-                    reported[pad - 1] = true;
-                }
-            }
             if (followKeyboard)
             {
                 KeyboardState keyboard = Keyboard.GetState();
