@@ -66,12 +66,14 @@ namespace GameLogic
         public void PopToValidBlock()
         {
             // The top entry is normally the current block. It is popped and re-pushed if it is
-            // still valid.
+            // still valid. When no valid block is left in the trace, the last one popped is kept.
             Block block = this.trace.Pop();
             while(!block.IsValid)
             {
                 if(this.trace.Count > 0)
                     block = this.trace.Pop();
+                else
+                    break;
             }
             this.currentBlock = block;
             // The chosen block is pushed back so the stack top always matches currentBlock.

@@ -116,6 +116,12 @@ namespace Colotristar.Tests
             board.GetBlock(4, 1).Type = Block.BlockType.Empty;
             cursor.PopToValidBlock();
             Assert.True(cursor.CurrentBlock.IsValid);
+
+            // A cleared board leaves no valid block to fall back to; the search still ends.
+            for (int row = 0; row < 5; row++)
+                for (int column = 0; column < 5; column++)
+                    board.GetBlock(row, column).Type = Block.BlockType.Empty;
+            Assert.True(System.Threading.Tasks.Task.Run(cursor.PopToValidBlock).Wait(5000));
         }
 
         [Fact]
