@@ -15,23 +15,23 @@ namespace Velvevo
 
         /// <summary>
         /// Each time field holds the game time in milliseconds of the latest frame in which that
-        /// button was seen held down.
+        /// button was seen held down, or MaxValue while no press is waiting to be reported.
         /// </summary>
         double time;		// time of now
-        double timeA;		// time of A button pressed
-        double timeB;
-        double timeX;
-        double timeY;
-        double timeBack;
-        double timeStart;
-        double timeLeftShoulder;
-        double timeRightShoulder;
-        double timeLeftStick;
-        double timeRightStick;
-        double timeUp;
-        double timeDown;
-        double timeLeft;
-        double timeRight;
+        double timeA = double.MaxValue;		// time of A button pressed
+        double timeB = double.MaxValue;
+        double timeX = double.MaxValue;
+        double timeY = double.MaxValue;
+        double timeBack = double.MaxValue;
+        double timeStart = double.MaxValue;
+        double timeLeftShoulder = double.MaxValue;
+        double timeRightShoulder = double.MaxValue;
+        double timeLeftStick = double.MaxValue;
+        double timeRightStick = double.MaxValue;
+        double timeUp = double.MaxValue;
+        double timeDown = double.MaxValue;
+        double timeLeft = double.MaxValue;
+        double timeRight = double.MaxValue;
 
         GamePadState previousState = new GamePadState();
 

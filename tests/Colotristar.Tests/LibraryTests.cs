@@ -51,6 +51,8 @@ namespace Colotristar.Tests
 
             pad.ButtonReleased.SetGamePadState(At(1000), With(Buttons.A));
             Assert.False(pad.ButtonReleased.A);
+            // A button never pressed has no release to report.
+            Assert.False(pad.ButtonReleased.B);
             pad.ButtonReleased.SetGamePadState(At(1100), With(Buttons.A));
             Assert.False(pad.ButtonReleased.A);
             pad.ButtonReleased.SetGamePadState(At(1200), With(0));
