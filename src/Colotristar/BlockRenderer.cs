@@ -181,6 +181,7 @@ namespace Colotristar
                     SaveData.Data.NotifyScore(GameClass.CurrentPuzzleId, GameClass.Score2, (int)GameClass.ElapsedMatchTime);
                 }
                 listBlockInfos.Remove(blockInfosTable[block] as InternalBlockInfo);
+                blockInfosTable.Remove(block);
             }
         }
 

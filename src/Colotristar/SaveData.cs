@@ -80,7 +80,7 @@ namespace Colotristar
                         }
 
                         // XML serialization
-                        FileStream stream = File.OpenWrite(filename);
+                        using FileStream stream = File.OpenWrite(filename);
                         XmlSerializer serializer = new XmlSerializer(typeof(DataContainer));
                         serializer.Serialize(stream, Data);
                         stream.Close();
@@ -109,14 +109,14 @@ namespace Colotristar
 
                         if (!File.Exists(filename)) return;
 
-                        FileStream stream = File.OpenRead(filename);
+                        using FileStream stream = File.OpenRead(filename);
                         XmlSerializer serializer = new XmlSerializer(typeof(DataContainer));
                         XmlReaderSettings settings = new XmlReaderSettings();
                         // DTD processing and external resolution are switched off while the saved
                         // file is read.
                         settings.ProhibitDtd = true;
                         settings.XmlResolver = null;
-                        XmlReader reader = XmlReader.Create(stream, settings);
+                        using XmlReader reader = XmlReader.Create(stream, settings);
                         // If the cast gives null, the NullReferenceException from later use is not
                         // caught here, so callers would see a null Data.
                         Data = serializer.Deserialize(reader) as DataContainer;
