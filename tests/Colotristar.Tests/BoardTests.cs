@@ -121,7 +121,9 @@ namespace Colotristar.Tests
             for (int row = 0; row < 5; row++)
                 for (int column = 0; column < 5; column++)
                     board.GetBlock(row, column).Type = Block.BlockType.Empty;
-            Assert.True(System.Threading.Tasks.Task.Run(cursor.PopToValidBlock).Wait(5000));
+            System.Threading.Thread search = new System.Threading.Thread(cursor.PopToValidBlock) { IsBackground = true };
+            search.Start();
+            Assert.True(search.Join(5000));
         }
 
         [Fact]
