@@ -83,7 +83,6 @@ namespace Colotristar
                         using FileStream stream = File.OpenWrite(filename);
                         XmlSerializer serializer = new XmlSerializer(typeof(DataContainer));
                         serializer.Serialize(stream, Data);
-                        stream.Close();
                     }
                 }
             }
@@ -120,7 +119,6 @@ namespace Colotristar
                         // If the cast gives null, the NullReferenceException from later use is not
                         // caught here, so callers would see a null Data.
                         Data = serializer.Deserialize(reader) as DataContainer;
-                        stream.Close();
                     }
                 }
             }
