@@ -100,7 +100,7 @@ namespace Colotristar
 
 		// What trial mode did last frame
 		// Used to re-character the Menu from trial to retail
-		private bool whereInTrialLastFrame = false;
+		private bool wereInTrialLastFrame = false;
 
 		// Stuck and move availability detection threading stuff
 		private bool threadedBlockBoard1IsStuck = false;
@@ -479,10 +479,10 @@ namespace Colotristar
 
 			// Trial mode update
 			if(IsTrialMode)
-				this.whereInTrialLastFrame = true;
-			if(this.whereInTrialLastFrame && !IsTrialMode)		// Left trial mode
+				this.wereInTrialLastFrame = true;
+			if(this.wereInTrialLastFrame && !IsTrialMode)		// Left trial mode
 			{
-				this.whereInTrialLastFrame = false;
+				this.wereInTrialLastFrame = false;
 
 				CreateRetailMenu();
 			}
@@ -1080,9 +1080,9 @@ namespace Colotristar
 
         private void OnMainMenu(object sender, EventArgs ea)
 		{
-			string studName = (string)sender;
+			string itemId = (string)sender;
 
-			if(studName.Equals("QUIT"))
+			if(itemId.Equals("QUIT"))
 			{
 				if(IsTrialMode)
 				{
@@ -1100,7 +1100,7 @@ namespace Colotristar
 				else
 					this.Exit();
 			}
-			if(studName.Equals("START"))
+			if(itemId.Equals("START"))
 			{
 				// Trial games always use puzzle 0, and the puzzle picker is skipped.
 				if(IsTrialMode)
@@ -1114,7 +1114,7 @@ namespace Colotristar
 					puzzlePicker.Visible = true;
 				}
 			}
-			if(studName.Equals("PLAYERS"))
+			if(itemId.Equals("PLAYERS"))
 			{
 				if(IsTrialMode)
 				{
@@ -1178,29 +1178,29 @@ namespace Colotristar
 					}
 				}
 			}
-			if(studName.Equals("MUSIC"))
+			if(itemId.Equals("MUSIC"))
 			{
 				if(IsMusicPlaying())
 					MuteMusic();
 				else
 					PlayMusic();
 			}
-			if(studName.Equals("HELP"))
+			if(itemId.Equals("HELP"))
 			{
 				menuMain.Visible = false;
 				infoHelp.Visible = true;
 			}
-			if(studName.Equals("HELP2"))
+			if(itemId.Equals("HELP2"))
 			{
 				menuMain.Visible = false;
 				infoHelp2.Visible = true;
 			}
-			if(studName.Equals("CREDITS"))
+			if(itemId.Equals("CREDITS"))
 			{
 				menuMain.Visible = false;
 				infoCredit.Visible = true;
 			}
-			if(studName.Equals("BUY"))
+			if(itemId.Equals("BUY"))
 			{
 				TryToBuy();
 			}
@@ -1270,27 +1270,27 @@ namespace Colotristar
 
 		private void OnInGameMenu(object sender, EventArgs ea)
 		{
-			string studName = (string)sender;
+			string itemId = (string)sender;
 
 			// All the actions below fall through to hide the in-game menu, except MUSIC, which
 			// returns early so the menu stays open.
-			if(studName.Equals("RESUME"))
+			if(itemId.Equals("RESUME"))
 			{
 				// Nothing needs to be done, the last line when closing the menu will make us resume the game automatically
 			}
-			if(studName.Equals("RESTART"))
+			if(itemId.Equals("RESTART"))
 			{
 				SetupBoard(CurrentPuzzleId);
 			}
-			if(studName.Equals("TOMAIN"))
+			if(itemId.Equals("TOMAIN"))
 			{
 				menuMain.Visible = true;
 			}
-			if(studName.Equals("HELP2"))
+			if(itemId.Equals("HELP2"))
 			{
 				infoHelp2b.Visible = true;
 			}
-			if(studName.Equals("MUSIC"))
+			if(itemId.Equals("MUSIC"))
 			{
 				if(IsMusicPlaying())
 					MuteMusic();
