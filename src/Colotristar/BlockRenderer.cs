@@ -350,11 +350,11 @@ namespace Colotristar
                     break;
             }
 
-            Vector3 positionExterminal = new Vector3(column * blockSize - (int)(blockSize * columnTotal / 2f) + blockSize / 2f, -row * blockSize + (int)(blockSize * rowTotal / 2f) + blockSize / 2f, 0);
+            Vector3 positionFinal = new Vector3(column * blockSize - (int)(blockSize * columnTotal / 2f) + blockSize / 2f, -row * blockSize + (int)(blockSize * rowTotal / 2f) + blockSize / 2f, 0);
 
             // Midpoint of the two cell centres; for a right swap from column 0 it lies 60 units to
             // the right.
-            Vector3 middlePosition = (positionExterminal - positionInitial) / 2f + positionInitial;
+            Vector3 middlePosition = (positionFinal - positionInitial) / 2f + positionInitial;
 
             // Moving to the midpoint, rotating and moving back turns the source position around
             // the point halfway between the two cells; at SwapAge = pi it lands exactly on the
@@ -419,7 +419,7 @@ namespace Colotristar
             // Bounce height follows a sine of age: at age 0 the term is sin(pi/4) - 0.7, about
             // 0.007, so the piece starts near the board plane, rises and then sinks below it as
             // the amplitude keeps growing by 200 per second.
-            position.Z = 10 * blockInfo.RemoveAmp * ((float)Math.Sin(2.5f * blockInfo.RemoveAge + Math.PI / 4) - 0.7f); ;
+            position.Z = 10 * blockInfo.RemoveAmp * ((float)Math.Sin(2.5f * blockInfo.RemoveAge + Math.PI / 4) - 0.7f);
 
             if (!blockInfo.Model.Equals(Model.Undefined))
             {
@@ -492,33 +492,33 @@ namespace Colotristar
 
             ArrayList removeDelayList = new ArrayList();
 
-            foreach (InternalBlockInfo iblockInfo in listBlockInfos)
+            foreach (InternalBlockInfo blockInfo in listBlockInfos)
             {                
                 // Only the piece under the cursor spins; its rotation keeps the angle reached when
                 // the cursor leaves it.
-                if (attachedCursor.CurrentBlock.Equals(iblockInfo.Block))
+                if (attachedCursor.CurrentBlock.Equals(blockInfo.Block))
                 {
-                    iblockInfo.Rotation += (float)gameTime.ElapsedGameTime.TotalSeconds * iblockInfo.RotationSpeed;
+                    blockInfo.Rotation += (float)gameTime.ElapsedGameTime.TotalSeconds * blockInfo.RotationSpeed;
                 }
 
-                if (iblockInfo.Swapping)
+                if (blockInfo.Swapping)
                 {
                     isSwapping = true;
 
-                    iblockInfo.SwapAge += 3 * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                    blockInfo.SwapAge += 3 * (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                     // SwapAge runs from 0 to pi at 3 radians per second, so a swap takes about
                     // 1.05 seconds and each piece makes a half turn around the shared midpoint,
                     // ending on the other's cell.
-                    if (iblockInfo.SwapAge >= Math.PI)
+                    if (blockInfo.SwapAge >= Math.PI)
                     {
-                        iblockInfo.Swapping = false;
+                        blockInfo.Swapping = false;
                     }
                 }
 
-                if (iblockInfo.Removing)
+                if (blockInfo.Removing)
                 {
-                    removeDelayList.Add(iblockInfo);
+                    removeDelayList.Add(blockInfo);
                 }
             }
 
@@ -526,24 +526,24 @@ namespace Colotristar
             // swap is not shown bouncing while the pieces are still turning.
             if (!isSwapping)
             {
-                foreach (InternalBlockInfo o in removeDelayList)
+                foreach (InternalBlockInfo blockInfo in removeDelayList)
                 {
-                    if (o.Removing)
+                    if (blockInfo.Removing)
                     {
                         isRemoving = true;
 
-                        o.RemoveAge += (float)gameTime.ElapsedGameTime.TotalSeconds;
-                        o.RemoveAmp += 200 * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                        blockInfo.RemoveAge += (float)gameTime.ElapsedGameTime.TotalSeconds;
+                        blockInfo.RemoveAmp += 200 * (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                         // A removal lasts 1.8 seconds of its own age, and the age only advances
                         // while no swap is running.
-                        if (o.RemoveAge >= 1.8)
+                        if (blockInfo.RemoveAge >= 1.8)
                         {
-                            o.Removing = false;
+                            blockInfo.Removing = false;
                             // Score is credited and the info dropped from the draw list only here,
                             // once the bounce has finished, not when the board reports the
                             // removal.
-                            this.RemoveBlockPermanently(o.Block);
+                            this.RemoveBlockPermanently(blockInfo.Block);
                         }
                     }
                 }
