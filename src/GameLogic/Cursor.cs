@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Queue = System.Collections.Generic.Stack<GameLogic.Block>;
 
 namespace GameLogic
 {
@@ -13,9 +12,9 @@ namespace GameLogic
         private BlockBoard board;
         private Colotristar.BlockRenderer renderer;
         /// <summary>
-        /// The Queue alias is actually a Stack, so Pop returns the block most recently added.
+        /// Pop returns the block most recently added.
         /// </summary>
-        private Queue trace = new Queue();
+        private Stack<Block> trace = new Stack<Block>();
 
         public Cursor(BlockBoard board, Colotristar.BlockRenderer renderer)
         {
@@ -34,7 +33,7 @@ namespace GameLogic
                 }
             }
 
-            bool flags = false;
+            bool reachedStart = false;
 
             // Next, the blocks in row-major order before (4,4) are pushed again, stopping just
             // before (4,4) itself.
@@ -43,12 +42,12 @@ namespace GameLogic
                 for (int x = 0; x < board.ColumnCount; x++)
                 {
                     if (y == 4 && x == 4)
-                        flags = true;
-                    if (flags)
+                        reachedStart = true;
+                    if (reachedStart)
                         break;
                     this.AddToTrace(board.GetBlock(y, x));
                 }
-                if (flags)
+                if (reachedStart)
                     break;
             }
 
