@@ -330,11 +330,11 @@ namespace GameLogic
             }
             List<Block> blocksToRemove = new List<Block>();
             blocksToRemoveByColumnRemove.AddRange(blocksToRemoveByRowRemove);
-            foreach (Block tt in blocksToRemoveByColumnRemove)
+            foreach (Block twin in blocksToRemoveByColumnRemove)
             {
-                if (!blocksToRemove.Contains(tt))
+                if (!blocksToRemove.Contains(twin))
                 {
-                    blocksToRemove.Add(tt);
+                    blocksToRemove.Add(twin);
                 }
             }
             return blocksToRemove;
@@ -370,7 +370,7 @@ namespace GameLogic
             List<Block> island;
             int[] colorCounters;
             bool foundOtherIsland;
-            Block block2;
+            Block islandBlock;
             int highestCounter = 0;
             block = this.GetBlock(row, column);
             if (!block.IsReachable)
@@ -384,13 +384,13 @@ namespace GameLogic
 
             for (int blockIndex = 0; blockIndex < island.Count; blockIndex++)
             {
-                block2 = island[blockIndex];
-                if (block2.IsValid)
+                islandBlock = island[blockIndex];
+                if (islandBlock.IsValid)
                 {
-                    colorCounters[(int)(block2.Type)]++;
+                    colorCounters[(int)(islandBlock.Type)]++;
                     if (!foundOtherIsland)
                     {
-                        foundOtherIsland = block2.IsNeighbourSpaceBigEnough(3);
+                        foundOtherIsland = islandBlock.IsNeighbourSpaceBigEnough(3);
                     }
                 }
             }
