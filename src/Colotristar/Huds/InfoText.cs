@@ -69,7 +69,7 @@ namespace Colotristar.Huds
             {
                 Color color = Color.White;
                 // Each line is centred on x 640 on its own, not against the panel's left edge.
-                int left =  (int)(textWriter.MeasureText("Arial28", item) / 2);
+                int left = textWriter.MeasureText("Arial28", item) / 2;
                 textWriter.WriteText("Arial28", 640 - left - 2, textVerticalPos, color, item);
                 textVerticalPos += Spacing;
             }

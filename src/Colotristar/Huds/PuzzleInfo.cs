@@ -70,7 +70,7 @@ namespace Colotristar.Huds
 
                 // The puzzle number is zero padded to three digits, so puzzle 7 shows as "Puzzle
                 // 007".
-                string puzzleNo = String.Format("Puzzle {0:000}", (int)GameClass.CurrentPuzzleId);
+                string puzzleNo = String.Format("Puzzle {0:000}", GameClass.CurrentPuzzleId);
                 string recordString = String.Format("Record {0}", record);
 
                 int textPuzzleNo = textWriter.MeasureText("Arial28", puzzleNo);
@@ -91,8 +91,7 @@ namespace Colotristar.Huds
 
                 if (record == 81)
                 {
-                    int recordTime = SaveData.Data.GetRecordTime(GameClass.CurrentPuzzleId);
-                    int seconds = recordTime;
+                    int seconds = SaveData.Data.GetRecordTime(GameClass.CurrentPuzzleId);
 
                     int minutes = seconds / 60;
                     int restOfSeconds = seconds - minutes * 60;

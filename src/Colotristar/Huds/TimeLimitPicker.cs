@@ -46,9 +46,8 @@ namespace Colotristar.Huds
                 int textWidth = textWriter.MeasureText("Arial28", "Choose time limit");
                 int padding = 40;
                 Width = textWidth + 2 * (int)FrameWidth + padding;
-                // The padding terms collapse to 2 * padding + 2 * FrameWidth, which leaves room
-                // for two lines of text.
-                Height = 2 * padding + 2 * (int)FrameWidth + padding - padding + padding;
+                // Three paddings and the frame leave room for two lines of text.
+                Height = 3 * padding + 2 * (int)FrameWidth;
                 Top = (720 - (int)Height) / 2;
                 Left = (1280 - (int)Width) / 2;
 
@@ -60,11 +59,10 @@ namespace Colotristar.Huds
 
 
                 offsetY += padding;
-                int seconds = limit;
                 // Worked example: a limit of 135 seconds gives 2 minutes and 15 seconds, shown as
                 // "02:15".
-                int minutes = seconds / 60;
-                int restOfSeconds = seconds - minutes * 60;
+                int minutes = limit / 60;
+                int restOfSeconds = limit - minutes * 60;
                 string time = string.Format("{0:00}:{1:00}", minutes, restOfSeconds);
                 int textWidth2 = textWriter.MeasureText("Arial28", time);
                 textWriter.WriteText("Arial28", 640 - textWidth2 / 2 - 2, offsetY, Color.White, time);
