@@ -8,7 +8,7 @@ using Button = VirtualPads.VirtualPads.Button;
 namespace Colotristar.Tests
 {
     /// <summary>
-    /// The jobs behind the trial check: each scenario's own call leaves the trial first.
+    /// What lies behind the trial check: each scenario's own call leaves the trial first.
     /// </summary>
     public class FullGameTests
     {

@@ -12,7 +12,7 @@ using Button = VirtualPads.VirtualPads.Button;
 namespace Colotristar.Tests
 {
     /// <summary>
-    /// The jobs of the running game, one scenario each, in the trial as it starts.
+    /// What the running game does, one scenario each, in the trial as it starts.
     /// </summary>
     public class GameTests
     {
